@@ -797,7 +797,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 					fo.orbit = orbits[fo.orbitId];
 					AnimateObjectSuckIntoHole(obj);
 				}
-				else if(fo.alive == AliveType.Inactive)
+				else if(fo.alive == FlyingObject.AliveState.Alive)
 				{
 					fo.orbit = orbits[fo.orbitId];
 					

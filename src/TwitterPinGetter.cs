@@ -194,12 +194,12 @@ public class TwitterPinGetter : MonoBehaviour
 			
 			isLoggedIn = true;
 			
-			// isLoggedIn is already true, so PostScores takes the tweet branch. The back-button
-			// state is then handled by the game.
+			// The game leaves the PIN form first, since that stops this object's coroutines; then,
+			// with isLoggedIn already true, PostScores takes the tweet branch.
 			if (pendingScores > 0)
 			{
-				PostScores(pendingScores);
 				game.HandleAndroidBackButtonByState();
+				PostScores(pendingScores);
 			}
     	}
 		else
