@@ -62,21 +62,10 @@ namespace GooglePlayGames
 		
 		class PlayGamesUser : ILocalUser
 		{
-			public bool authenticated { get; private set; }
-			
-			public string id
-			{
-				get { return "player-1"; }
-			}
-			
-			public string userName
-			{
-				get { return "Stand-in Player"; }
-			}
+			public string userName = "Stand-in Player";
 			
 			public void Authenticate(Action<bool> callback)
 			{
-				authenticated = true;
 				OurUtils.Logger.Print("signed in as " + userName);
 				if (callback != null)
 				{

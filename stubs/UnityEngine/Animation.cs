@@ -52,6 +52,8 @@ namespace UnityEngine
 
 		internal override void SetLive(bool value)
 		{
+			if (value == live)
+				return;
 			base.SetLive(value);
 			if (!value)
 				Stop();

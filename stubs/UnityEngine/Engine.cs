@@ -333,7 +333,7 @@ namespace UnityEngine
 			return to;
 		}
 
-		/// <summary>Engine components copy all their state; scripts copy their public and [SerializeField] fields.</summary>
+		/// <summary>Engine components copy all their state; scripts copy their public fields.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
@@ -341,7 +341,7 @@ namespace UnityEngine
 				bool engineType = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engineType || f.IsPublic || f.IsDefined(typeof(SerializeField))))
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engineType || f.IsPublic))
 						continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}

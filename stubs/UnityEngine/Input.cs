@@ -31,8 +31,6 @@ namespace UnityEngine
 		internal static readonly List<KeyCode> keys = new List<KeyCode>();
 		public static bool multiTouchEnabled = true;
 		public static Touch[] touches { get; internal set; } = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 	}
 

@@ -9,9 +9,6 @@ namespace UnityEngine
 {
 	public enum HideFlags { None, HideAndDontSave }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
 	public class Object
 	{
 		[NonSerialized] internal bool destroyed;
@@ -32,10 +29,6 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-
-		public override bool Equals(object o) { return o is Object other ? this == other : o == null && IsNull(this); }
-
-		public override int GetHashCode() { return base.GetHashCode(); }
 
 		public override string ToString() { return name; }
 
@@ -116,7 +109,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Component : Object
@@ -129,7 +121,6 @@ namespace UnityEngine
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
 
 		public T GetComponentInParent<T>() where T : Component
@@ -149,7 +140,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return owner.audio; } }
 		public Animation animation { get { return owner.animation; } }
 		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public Camera camera { get { return owner.camera; } }
 	}
 
 	/// <summary>Positions add up along the parents; rotation is not modelled.</summary>
@@ -180,9 +170,6 @@ namespace UnityEngine
 				position = world;
 			}
 		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 	}
 
 	public class Behaviour : Component
