@@ -62,7 +62,10 @@ public class RoundTests : GameTest
 		Frames(Beat * 4 + 0.1f);
 		Assert.Equal(GameState.Over, G.gameState);
 		Assert.Contains("sound: player_hole_death", Printed());
-		Frames(1.5f);
+		Frames(0.5f);
+		Assert.InRange(G.player.transform.localScale.x, 0.05f, 0.9f);
+		Assert.InRange(G.player.GetComponent<SpriteRenderer>().color.a, 0.1f, 0.9f);
+		Frames(1f);
 		Assert.Equal(GameState.Menu, G.gameState);
 		int score = Data.scoreFromLastGame;
 		Assert.True(score > 0);
