@@ -41,9 +41,15 @@ public class RulesTests : GameTest
 			"first0 moved 0", "late5 moved 0", "next5 moved 0", "swallow7 moved 0",
 			"first0 canceled 0", "late5 canceled 0", "next5 canceled 0", "swallow7 canceled 0" }, log);
 		Assert.Equal(GameState.Menu, G.gameState);
-		Tap(Element("Settings Button").GetScreenRect().center);
+		Vector2 settings = Element("Settings Button").GetScreenRect().center;
+		Engine.Touch(0, settings, TouchPhase.Began);
+		Engine.Frame(Dt);
+		Engine.Touch(0, Centre, TouchPhase.Ended);
+		Engine.Frame(Dt);
+		Assert.Equal(GameState.Menu, G.gameState);
+		Tap(settings);
 		Assert.Equal(GameState.Settings, G.gameState);
-		Assert.Equal(new[] { "first0 began 0", "first0 ended 0" }, log.GetRange(13, log.Count - 13));
+		Assert.Equal(new[] { "first0 began 0", "first0 ended 0", "first0 began 0", "first0 ended 0" }, log.GetRange(13, log.Count - 13));
 	}
 
 	[Fact]
