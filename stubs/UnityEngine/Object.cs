@@ -36,11 +36,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			GameObject clone = Engine.Clone((GameObject)original, position);
-			return clone;
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone((GameObject)original, position); }
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
