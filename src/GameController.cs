@@ -353,7 +353,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		}
 		
 		// speeds is indexed by triggerLevel - 1, so it must have MAX_LEVELS entries; the speed
-		// compounds on each speed-up level and is reset only in GameMenu.
+		// compounds on each speed-up level and is reset in GameMenu and GameStart.
 		playerAngleSpeed *= speeds[triggerLevel - 1];
 		player.GetComponent<OrbPlayer>().angleSpeed = playerAngleSpeed;
 		
@@ -1298,9 +1298,18 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		
 		Time.timeScale = 1;
 		
-		// first settings
+		// first settings: a restart from the pause menu comes here without GameMenu, so the
+		// round state that GameMenu resets is reset here too.
 		prevGameState = gameState;
 		gameState = GameState.Game;
+		needSayRecord = true;
+		objectAngleSpeedMulti = 1;
+		playerAngleSpeed = 3.25f;
+		level = 1;
+		triggerLevel = 1;
+		extraLifes = 0;
+		deltaMulti = 1;
+		scoresMulti = 1;
 			
 		DataManager.SharedDataManager().StartRound();
 		
@@ -1634,8 +1643,12 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 			break;
 		case GameState.Game:
 			// In game, each tap moves the player one ring outward; UpdateActiveGameObjects handles
-			// moving past the last active ring.
-			activeOrbit ++;
+			// moving past the last active ring. During a hyper jump activeOrbit is the -1 marker
+			// that EndHyperJump searches from, so taps leave it alone.
+			if(activeOrbit >= 0)
+			{
+				activeOrbit ++;
+			}
 			break;
 		case GameState.Settings:
 			GameMenu();

@@ -53,6 +53,13 @@ public class RoundTests : GameTest
 		Survive(1.5f);
 		Assert.Contains("SPEED UP", Labels);
 		Assert.Contains("sound: voice_speed_up", Printed());
+		Tap("Pause Button");
+		Tap("Restart Button");
+		Assert.Equal(1, G.level);
+		Assert.Equal(1, G.triggerLevel);
+		Assert.Equal(3.25f, G.playerAngleSpeed);
+		Frames(1);
+		Assert.Contains("sound: voice_level_1", Printed());
 	}
 
 	[Fact]

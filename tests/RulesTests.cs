@@ -78,6 +78,15 @@ public class RulesTests : GameTest
 		Assert.Equal(GameState.Game, G.gameState);
 		Frames(2);
 		Assert.Equal(GameState.Game, G.gameState);
+		Tap(Centre);
+		Tap(Centre);
+		Frames(3.1f);
+		Assert.InRange(G.activeOrbit, 4, 5);
+		Call(G, "BeginHyperJump");
+		Tap("Pause Button");
+		Tap("Restart Button");
+		Assert.Equal(1, G.deltaMulti);
+		Assert.Equal(1, G.scoresMulti);
 	}
 
 	[Fact]
@@ -134,6 +143,10 @@ public class RulesTests : GameTest
 			gen.ChangeAttackStage();
 			Assert.Equal(ObjectGenerator.ObjectGenerationType.Figures345, gen.generationType);
 		}
+		var line = (List<GameObject>)Call(gen, "GenerateEnemyLine", 0f, 0.3f);
+		Assert.Equal(4, line.Count);
+		foreach (var fo in line.ConvertAll(go => go.GetComponent<FlyingObject>()))
+			Assert.Equal(G.orbits[fo.orbitId], fo.orbit);
 	}
 
 	[Fact]
