@@ -19,7 +19,7 @@ public class LogoController : MonoBehaviour {
     public GameObject leadersButton;
     public GameObject epNetworkButton;
 
-    void OnAwake() {
+    void Awake() {
         transform.localScale = new Vector3(1.5f, 1.5f, 1);
     }
 
@@ -73,8 +73,8 @@ public class LogoController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Showing the tips hides every other menu item; the other branch turns every item back on,
-    /// including the tips themselves and the share result label.
+    /// Showing the tips hides every other menu item; the other branch hides the tips and the share
+    /// result label and turns the menu items back on, tap to play among them.
     /// </summary>
     public void ShowHowToPlay(bool show) {
         if (show) {
@@ -87,12 +87,12 @@ public class LogoController : MonoBehaviour {
             epNetworkButton.SetActive(false); scoreShareResultText.SetActive(false);
         } else {
                 tapToPlay.SetActive(true);
-            tip1.SetActive(true);
-            tip2.SetActive(true);
+            tip1.SetActive(show);
+            tip2.SetActive(show);
             logo.SetActive(true); twButton.SetActive(true); fbButton.SetActive(true); epButton.SetActive(true);
             settingsButton.SetActive(true);
             leadersButton.SetActive(true);
-            epNetworkButton.SetActive(true); scoreShareResultText.SetActive(true);
+            epNetworkButton.SetActive(true); scoreShareResultText.SetActive(show);
         }
     }
 

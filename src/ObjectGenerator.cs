@@ -253,8 +253,8 @@ public class ObjectGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// For each object, lStep moves it lineStep orbits further in and angleStep further around. The
-    /// orbit radius is read at startLine - lineStep, not at the object's own orbit index.
+    /// For each object, lStep moves it lineStep orbits further in and angleStep further around; its
+    /// orbit radius is read at its own orbit index.
     /// </summary>
     List<GameObject> GenerateObjects(int count, FlyingObject.ObjectType type, int startLine, int lineStep, float startAngle, float angleSpeedDelta, float angleStep)
     {
@@ -289,7 +289,7 @@ public class ObjectGenerator : MonoBehaviour
                 gameController.playerAngleSpeed,
                 angleSpeedDelta,
                 startLine - lStep,
-                gameController.orbits[startLine - lineStep]
+                gameController.orbits[startLine - lStep]
             );
 
             flyingComponent.angleSpeedMulti = gameController.objectAngleSpeedMulti;

@@ -15,6 +15,7 @@ public class MenuTests : GameTest
 		Assert.Equal(step, GameController.ORBIT_STEP, 5);
 		Assert.Equal(12, G.orbits.Length);
 		Assert.Equal(12, G.lines.Length);
+		Assert.Equal(1.5f, G.mainMenu.transform.localScale.x);
 		for (int i = 0; i < 12; i++)
 		{
 			Assert.Equal(step * (i + 1), G.orbits[i], 4);
@@ -33,6 +34,10 @@ public class MenuTests : GameTest
 		Assert.Equal(GameState.Game, G.gameState);
 		Assert.False(Shown("Tip 1"));
 		Assert.True(Shown("Pause Button"));
+		Frames(4);
+		Assert.Equal(GameState.Menu, G.gameState);
+		Assert.False(Shown("Tip 1") || Shown("Tip 2"));
+		Assert.True(Shown("Tap To Play"));
 	}
 
 	[Fact]
