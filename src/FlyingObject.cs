@@ -226,19 +226,23 @@ public class FlyingObject : MonoBehaviour {
     }
 
     /// <summary>
-    /// Pausing sets AlivePaused, which makes IsCollidable return false and stops Update from moving
-    /// the object.
+    /// Pausing a live object sets AlivePaused, which makes IsCollidable return false and stops Update
+    /// from moving the object; a dead object keeps its state through the pause and the resume.
     /// </summary>
     public virtual void Pause() {
         this.particleSystem.Pause();
         animation.Stop();
-        alive = AliveState.AlivePaused;
+        if( alive == AliveState.Alive ) {
+            alive = AliveState.AlivePaused;
+        }
     }
 
     public virtual void Resume() {
         this.particleSystem.Play();
         animation.Play();
-        alive = AliveState.Alive;
+        if( alive == AliveState.AlivePaused ) {
+            alive = AliveState.Alive;
+        }
     }
 
     public virtual void SetGray( bool gray ) {

@@ -31,13 +31,17 @@ public class MainCamera : MonoBehaviour
 	void Update () 
     {
 	    // While a shake is running and shakeInterval is positive, the offset only changes once per
-	    // interval, and the remaining duration only counts down on those ticks.
+	    // interval, while the remaining duration counts down every frame.
 	    if (shakeDuration > 0)
         {
             if (shakeInterval >0) 
             {
                 shakeWaitTime -= Time.deltaTime;
-                if (shakeWaitTime > 0) return;
+                if (shakeWaitTime > 0)
+                {
+                    shakeDuration -= Time.deltaTime;
+                    if (shakeDuration > 0) return;
+                }
                 shakeWaitTime = shakeInterval;
             }
 

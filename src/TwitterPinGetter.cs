@@ -111,6 +111,11 @@ public class TwitterPinGetter : MonoBehaviour
 	
 	public void RequestToken()
 	{
+		// The PIN can only be checked against a request token that has arrived.
+		if (m_RequestTokenResponse == null)
+		{
+			return;
+		}
 		StartCoroutine(Twitter.API.GetAccessToken(
             CONSUMER_KEY,
             CONSUMER_SECRET,
