@@ -1323,6 +1323,9 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		
 		objectGenerator.canGenerateObjects = true;
 		objectGenerator.ResetGenerationTimer();
+		// The stage is chosen for level 1, as LevelUp chooses it for each level, so a round does
+		// not begin with the last round's stage.
+		objectGenerator.ChangeAttackStage();
 		
 		objectGenerator.ScheduleChangeAttackStage(ONE_BEAT_TIME * 28);
 		

@@ -58,6 +58,7 @@ public class RoundTests : GameTest
 		Assert.Equal(1, G.level);
 		Assert.Equal(1, G.triggerLevel);
 		Assert.Equal(3.25f, G.playerAngleSpeed);
+		Assert.Equal(ObjectGenerator.ObjectGenerationType.Normal, G.objectGenerator.generationType);
 		Frames(1);
 		Assert.Contains("sound: voice_level_1", Printed());
 	}
