@@ -9,16 +9,16 @@ public class CorrectQuadScale : MonoBehaviour {
 	void Start () {
 		// The orthographic size is half the visible height, so for a screen 800 pixels high and
 		// size 5 this gives 80 pixels per unit.
-		float pixels_per_unit = (float)Screen.height/2.0f/Camera.main.orthographicSize;
+		float pixels_per_unit = Screen.height/2.0f/Camera.main.orthographicSize;
         Texture mainTex = renderer.material.mainTexture;
         Vector3 theScale = transform.localScale;
         if( mainTex == null ) {
-            theScale.x = (float)Screen.width/pixels_per_unit;
-            theScale.y = (float)Screen.height/pixels_per_unit;
+            theScale.x = Screen.width/pixels_per_unit;
+            theScale.y = Screen.height/pixels_per_unit;
         }
         else {
-            theScale.x = (float)mainTex.width / pixels_per_unit;
-            theScale.y = (float)mainTex.height / pixels_per_unit;
+            theScale.x = mainTex.width / pixels_per_unit;
+            theScale.y = mainTex.height / pixels_per_unit;
         }
 	    transform.localScale = theScale;
 	}

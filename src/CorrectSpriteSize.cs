@@ -10,8 +10,8 @@ public class CorrectSpriteSize : MonoBehaviour {
         Vector3 theScale = transform.localScale;
         // The scale is the texture-to-screen size ratio; a 512-pixel-wide texture on a
         // 1024-pixel-wide screen gets an x scale of 0.5.
-        theScale.x = (float)tex.width / (float)Screen.width;
-        theScale.y = (float)tex.height / (float)Screen.height;
+        theScale.x = (float)tex.width / Screen.width;
+        theScale.y = (float)tex.height / Screen.height;
 	    transform.localScale = theScale;
 	}
 }

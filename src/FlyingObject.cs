@@ -111,7 +111,7 @@ public class FlyingObject : MonoBehaviour {
                 case 1:
                     // Speeding up ignores timeScale, unlike slowing down, and ends by clearing the
                     // direction once the multiplier reaches 1.
-                    changeSpeedElapsed += Time.deltaTime * 1;
+                    changeSpeedElapsed += Time.deltaTime;
                     if( changeSpeedElapsed >= changeSpeedDuration ) {
                         changeSpeedElapsed = changeSpeedDuration;
                         changeSpeedDirection = 0;

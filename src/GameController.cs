@@ -523,7 +523,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		
 		for(int i = 0; i < MAX_VISIBLE_ORBITS; i++)
 		{
-			LineRenderer line = lines[i] as LineRenderer;
+			LineRenderer line = lines[i];
 			if(i >= MAX_ACTIVE_ORBITS)
 			{
 				// Deadly rings are drawn 12 units to the side of the playfield rather than at its
@@ -698,7 +698,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 	{		
 		for(int i = 0; i < collidableObjects.Count; i++)
 		{
-			GameObject obj = collidableObjects[i] as GameObject;
+			GameObject obj = collidableObjects[i];
 			FlyingObject fo = obj.GetComponent<FlyingObject>();
 			fo.orbitId--;
 		}
@@ -776,7 +776,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		// update objects on screen
 		for(int i = 0; i < collidableObjects.Count; i++)
 		{
-			GameObject obj = collidableObjects[i] as GameObject;
+			GameObject obj = collidableObjects[i];
 			FlyingObject fo = obj.GetComponent<FlyingObject>();
 			if(fo.IsReadyToRemove())
 			{
@@ -822,7 +822,7 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		// update labels on screen
 		for(int i = 0; i < pickupLabels.Count; i++)
 		{
-			GameObject label = pickupLabels[i] as GameObject;
+			GameObject label = pickupLabels[i];
 			PickupLabelController plc = label.GetComponent<PickupLabelController>();
 			if(plc.canBeCollected)
 			{
@@ -1529,8 +1529,8 @@ public class GameController : MonoBehaviour, TouchButtonDelegate, TouchTargetedD
 		pauseMenu.SetActive(true);
 		gameMenu.SetActive(false);
 		
-		this.scoresUIController.GetComponent<ScoresBlockController>().ShowScoresBlock(false);
-		this.scoresUIController.GetComponent<ScoresBlockController>().ShowNewRecordBlock(false, false);
+		scoresUIController.ShowScoresBlock(false);
+		scoresUIController.ShowNewRecordBlock(false, false);
 		mainMenu.GetComponent<LogoController>().ShowScoresShareResult(null, false);
 		
 		mainMenu.GetComponent<LogoController>().ShowHowToPlay(true);		

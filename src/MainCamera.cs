@@ -57,13 +57,11 @@ public class MainCamera : MonoBehaviour
                 return;
             }
 
-            float attenuation = 1f;
-
             // The offset is always downward, between 0 and shakeDelta; with shakeDelta at 0.1 it
             // is at most 0.1 units.
             Vector3 shakePos = new Vector3(
                 initialPosition.x,
-                initialPosition.y + (UnityEngine.Random.value * shakeDelta * attenuation * (-1)),
+                initialPosition.y - UnityEngine.Random.value * shakeDelta,
                 initialPosition.z);
 
             tr.position = shakePos;

@@ -54,13 +54,13 @@ public class TextureQualityController : MonoBehaviour
 	/// Returns early when the level is unchanged. Since the level starts at hd, a 720 to 1079
 	/// screen keeps its sizes even though the scales were set.
 	/// </summary>
-	public static void SetQuality(Quality suffix)
+	public static void SetQuality(Quality quality)
 	{
-		if (CURRENT_QUALITY == suffix)
+		if (CURRENT_QUALITY == quality)
 			return;
 		
 		OLD_QUALITY = CURRENT_QUALITY;
-		CURRENT_QUALITY = suffix;
+		CURRENT_QUALITY = quality;
 		
 		GUITexture[] textures = (GUITexture[])FindObjectsOfType(typeof(GUITexture));
 		float floatScale = ANDROID_HD_SCALE;
@@ -75,14 +75,12 @@ public class TextureQualityController : MonoBehaviour
 		}
 		
 		GUIText[] texts = (GUIText[])FindObjectsOfType(typeof(GUIText));
-		float fontScale    = (float)FontSizeMultiplierByQuality(OLD_QUALITY, CURRENT_QUALITY);
+		float fontScale    = FontSizeMultiplierByQuality(OLD_QUALITY, CURRENT_QUALITY);
 		fontScale  = floatScale;
 		foreach (GUIText curText in texts)
 		{
-			int fontSize = curText.fontSize;
 			// The cast truncates: size 30 at 0.85 gives 25.5, stored as 25.
-			fontSize = (int)((float)curText.fontSize * fontScale);
-			curText.fontSize = fontSize;
+			curText.fontSize = (int)(curText.fontSize * fontScale);
 			
 		}
 		

@@ -166,8 +166,7 @@ public class TwitterPinGetter : MonoBehaviour
     {
         if (success)
         {
-            string s = "OnRequestTokenCallback - succeeded";
-            Debug.Log(s);
+            Debug.Log("OnRequestTokenCallback - succeeded");
 			m_RequestTokenResponse = response;
 			// Opens the authorization page, where the user obtains the PIN for the form.
 			Twitter.API.OpenAuthorizationPage(response.Token);
