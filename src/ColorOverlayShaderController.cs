@@ -26,12 +26,12 @@ public class ColorOverlayShaderController : MonoBehaviour
 
 	void Awake()
 	{
-		// Despite the name, this is pixels per world unit. For example, a height of 1080 and an
-		// orthographicSize of 5 give 108, so the scale becomes 1920/108 ≈ 17.8 by 10 world units.
-		float unitsPerPixel = Screen.height/2.0f/Camera.main.orthographicSize;
+		// Pixels per world unit. For example, a height of 1080 and an orthographicSize of 5 give
+		// 108, so the scale becomes 1920/108 ≈ 17.8 by 10 world units.
+		float pixelsPerUnit = Screen.height/2.0f/Camera.main.orthographicSize;
 		var updatedTransformScale = transform.localScale;
-		updatedTransformScale.x = Screen.width/unitsPerPixel;
-		updatedTransformScale.y = Screen.height/unitsPerPixel;
+		updatedTransformScale.x = Screen.width/pixelsPerUnit;
+		updatedTransformScale.y = Screen.height/pixelsPerUnit;
 		transform.localScale = updatedTransformScale;	
 	}
 

@@ -366,7 +366,7 @@ public class ObjectGenerator : MonoBehaviour
         return gObject;
     }
 
-    List<GameObject> GenerateaAlmostPositiveObject()
+    List<GameObject> GenerateAlmostPositiveObject()
     {
         float currentSpawn = enemySpawnChance;
         // Enemies are a third as likely for this one call, and the original chance is restored
@@ -431,7 +431,7 @@ public class ObjectGenerator : MonoBehaviour
             case ObjectGenerationType.Agressive2X1:
                 return GenerateAgressiveObjectNx1(2);
             case ObjectGenerationType.RainbowUnihorn:
-                return GenerateaAlmostPositiveObject();
+                return GenerateAlmostPositiveObject();
             case ObjectGenerationType.Figures345:
             case ObjectGenerationType.Figures456:
                 return GenerateFiguresSequence();

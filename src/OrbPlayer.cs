@@ -31,7 +31,7 @@ public class OrbPlayer : FlyingObject {
 
     bool shieldActivated = false;
 
-    bool multiActicated = false;
+    bool multiplierActivated = false;
 
     void Start() {
         shieldIcon.SetActive(false);
@@ -55,7 +55,7 @@ public class OrbPlayer : FlyingObject {
             multiplierIcon.SetActive(false);
         } else {
             shieldIcon.SetActive(shieldActivated);
-            multiplierIcon.SetActive(multiActicated);
+            multiplierIcon.SetActive(multiplierActivated);
         }
     }
 
@@ -69,7 +69,7 @@ public class OrbPlayer : FlyingObject {
     }
 
     public void ActivateMultiplier(bool activate) {
-        multiActicated = activate;
+        multiplierActivated = activate;
         multiplierIcon.SetActive(activate);
     }
 

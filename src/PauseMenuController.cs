@@ -140,22 +140,20 @@ public class PauseMenuController : MonoBehaviour, TouchButtonDelegate
 	{
 		if (name == "Music Button")
 		{
-			// After the flip, this local holds the new mute flag, where true means muted. The
-			// button therefore gets its negation, and the root audio source is muted to match.
-			bool isMusicOn = DataManager.SharedDataManager().MusicMute();
-			isMusicOn = !isMusicOn;
-			DataManager.SharedDataManager().SetMusicMute(isMusicOn);
-			musicButton.GetComponent<SpriteTouchButtonHandler>().SetOn(!isMusicOn);
-			rootMenu.audio.mute = isMusicOn;
-			Debug.Log("Music On " + isMusicOn);
+			// The mute flag is flipped, where true means muted. The button therefore gets its
+			// negation, and the root audio source is muted to match.
+			bool musicMute = !DataManager.SharedDataManager().MusicMute();
+			DataManager.SharedDataManager().SetMusicMute(musicMute);
+			musicButton.GetComponent<SpriteTouchButtonHandler>().SetOn(!musicMute);
+			rootMenu.audio.mute = musicMute;
+			Debug.Log("Music On " + musicMute);
 		}
 		else if (name == "Sound Button")
 		{
-			bool isSoundOn = DataManager.SharedDataManager().SoundMute();
-			isSoundOn = !isSoundOn;
-			DataManager.SharedDataManager().SetSoundMute(isSoundOn);
-			soundButton.GetComponent<SpriteTouchButtonHandler>().SetOn(!isSoundOn);
-			Debug.Log("Sound On " + isSoundOn);
+			bool soundMute = !DataManager.SharedDataManager().SoundMute();
+			DataManager.SharedDataManager().SetSoundMute(soundMute);
+			soundButton.GetComponent<SpriteTouchButtonHandler>().SetOn(!soundMute);
+			Debug.Log("Sound On " + soundMute);
 		}
 		else if (name == "Recording Button")
 		{
@@ -163,8 +161,7 @@ public class PauseMenuController : MonoBehaviour, TouchButtonDelegate
 			// in OnEnable.
 			if (Everyplay.IsSupported())
 			{
-				bool isRecordingEnabled = DataManager.SharedDataManager().RecordingEnabled();
-				isRecordingEnabled = !isRecordingEnabled;
+				bool isRecordingEnabled = !DataManager.SharedDataManager().RecordingEnabled();
 				DataManager.SharedDataManager().SetRecordingEnabled(isRecordingEnabled);
 				recordingButton.GetComponent<SpriteTouchButtonHandler>().SetOn(isRecordingEnabled);
 				Debug.Log("Record On " + isRecordingEnabled);
