@@ -26,9 +26,9 @@ public class NewRecordLabelAnimator : MonoBehaviour {
             // tLeft falls from 1 to 0, so the size moves from start to end; for example with start
             // 40, end 20 and half the time left, the size is 30 before scaling.
             float tLeft = animationTimeLeft / animationDuration;
-            float newFS = endFontSize + (startFontSize - endFontSize) * (tLeft);
-            newFS = newFS * TextureQualityController.ANDROID_HD_SCALE;
-            targetTextLabel.fontSize = (int)newFS;
+            float newFontSize = endFontSize + (startFontSize - endFontSize) * (tLeft);
+            newFontSize = newFontSize * TextureQualityController.ANDROID_HD_SCALE;
+            targetTextLabel.fontSize = (int)newFontSize;
 
 
             // The callback runs on the frame the timer reaches exactly 0 and is not cleared, so a

@@ -118,11 +118,11 @@ public class ObjectGenerator : MonoBehaviour
         // 1 always wins over lower columns and Normal, at 1, is the fallback. For example, on
         // level 8 a roll of 0.5 picks Agressive3X1, since 0.55 is at least 0.5 and the 4x1
         // column's 0.2 is not.
-        float proc = UnityEngine.Random.Range(0.01f, 1f);
+        float roll = UnityEngine.Random.Range(0.01f, 1f);
         for (int i = ((int)ObjectGenerationType.Total) - 1; i >= 0; i--) 
         {
-            float canAttackProc = ObjectGenerationTypeChance[gameController.triggerLevel - 1, i];
-            if (canAttackProc >= proc) 
+            float chance = ObjectGenerationTypeChance[gameController.triggerLevel - 1, i];
+            if (chance >= roll) 
             {
                 toChangeGeneration = (ObjectGenerationType) i;
                 break;
